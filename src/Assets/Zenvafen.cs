@@ -162,8 +162,7 @@ public class Zenvafen : MonoBehaviour {
 			}
 			
 			if(instructions && goButtonRect.Contains(MousePosition())){
-				instructions = false;
-				CameraDevice.Instance.Start();
+				LuanchAR();
 				wasAnyButtonRecentlyTouched = true;
 				Invoke("ReleaseButtons", buttonsTimeReleaser);
 				return;
@@ -301,5 +300,7 @@ public class Zenvafen : MonoBehaviour {
 		return destination;
 	}
 	public void LuanchAR(){
+		instructions = false;
+		CameraDevice.Instance.Start();
 	}
 }
