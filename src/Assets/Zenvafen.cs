@@ -172,6 +172,7 @@ public class Zenvafen : MonoBehaviour {
 				wasAnyButtonRecentlyTouched = true;
 				Invoke("ReleaseButtons", buttonsTimeReleaser);
 				Camera.main.audio.PlayOneShot(cameraClickSound);
+				SaveScreenshotToSDCard();
 				return;
 			}
 			//Turn on/off the flash when the flash button is clicked:
