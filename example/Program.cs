@@ -14,9 +14,10 @@ public class Program {
 		GameObject model = new GameObject(name);
 		model.tag = name;
 		model.transform.position = new Vector3(x, y, 10);
-		model.AddComponent<BoxCollider>().size = new Vector3(100, 100, 100);
-		model.collider.enabled = false;
-		onTarget.Add(model.collider);
+		BoxCollider box = model.AddComponent<BoxCollider>();
+		box.size = new Vector3(100, 100, 100);
+		box.enabled = false;
+		onTarget.Add(box);
 		return model;
 	}
 

@@ -150,10 +150,9 @@ namespace UnityEngine {
 			}
 		}
 		public static void Frame(){
-			Time.deltaTime = 0.1f;
 			time += Time.deltaTime;
 			Send("Update");
-			foreach (var due in MonoBehaviour.invokes.Where(invoke => invoke.Key <= time).ToList()) {
+			foreach (KeyValuePair<float, Action> due in MonoBehaviour.invokes.Where(invoke => invoke.Key <= time).ToList()) {
 				MonoBehaviour.invokes.Remove(due);
 				due.Value();
 			}
@@ -167,7 +166,8 @@ namespace UnityEngine {
 	}
 
 	public static class Time {
-		public static float deltaTime;
+		//Frames run 10 a second:
+		public static float deltaTime = 0.1f;
 	}
 
 	public static class Input {
