@@ -162,7 +162,7 @@ public class Zenvafen : MonoBehaviour {
 			}
 			
 			if(instructions && goButtonRect.Contains(MousePosition())){
-				LuanchAR();
+				LaunchAR();
 				wasAnyButtonRecentlyTouched = true;
 				Invoke("ReleaseButtons", buttonsTimeReleaser);
 				return;
@@ -300,7 +300,7 @@ public class Zenvafen : MonoBehaviour {
 		PlayerPrefs.SetInt("PictureCount", pictureCount);
 		return destination;
 	}
-	public void LuanchAR(){
+	public void LaunchAR(){
 		instructions = false;
 		CameraDevice.Instance.Start();
 	}
