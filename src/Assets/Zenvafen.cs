@@ -240,8 +240,8 @@ public class Zenvafen : MonoBehaviour {
 
 	}
 	
-	void OnApplicationFocus(bool pause){ 
-		if (pause) {
+	void OnApplicationFocus(bool focus){ 
+		if (focus) {
 			mFlashEnabled = false;
 			
 		}
