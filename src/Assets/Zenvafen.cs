@@ -281,8 +281,7 @@ public class Zenvafen : MonoBehaviour {
 	
 	public Vector3 MousePosition(){
 		//Correction of mouse Position stuff:
-		Vector3 temp = Input.mousePosition;
-		return new Vector3(temp.x, (Input.mousePosition.y - Screen.height*1f * 1)*-1, 0); 
+		return new Vector3(Input.mousePosition.x, Screen.height - Input.mousePosition.y, 0); 
 	}
 	
 	void ReleaseButtons(){
